@@ -1,0 +1,68 @@
+using System; using System.Collections.Generic;
+  using System.Diagnostics; using System.IO;
+  using System.Reflection; using System.Text;
+namespace Subassembly { internal class MELDAVEL_Kerb_Barrier { private static object _subassemblyProxy;
+    private static MethodInfo _DrawMethod;
+    private static MethodInfo _GetLogicalNamesMethod;
+    private static MethodInfo _GetInputParametersMethod;
+    private static MethodInfo _GetOutputParametersMethod;
+    static MELDAVEL_Kerb_Barrier() { _subassemblyProxy = null;
+      _DrawMethod = null;
+      _GetLogicalNamesMethod = null;
+      _GetInputParametersMethod = null;
+      _GetOutputParametersMethod = null;
+      // The library lives beside this assembly, but the template is looked up beside the host
+      // executable, so the two may sit in different folders.
+      string currentDir = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location);
+      string dllFile = Path.Combine(currentDir, "f59d6d09bd2c4feea2e2642ee5cfa619_Proxy.dll");
+      string appDir = Path.GetDirectoryName(System.Windows.Forms.Application.ExecutablePath);
+      string tplFile = Path.Combine(appDir, "ProxyDllTemplate.tpl");
+      bool needToCreateProxyDll = false;
+      // A missing library is always rebuilt; with no template it is left alone, and rebuilding
+      // happens only when the library is older than the template.
+      if (!File.Exists(dllFile)) needToCreateProxyDll = true;
+      else if (!File.Exists(tplFile)) needToCreateProxyDll = false;
+      else { DateTime proxyDllDate = File.GetLastWriteTime(dllFile);
+        DateTime templateDate = File.GetLastWriteTime(tplFile);
+        if (proxyDllDate < templateDate) needToCreateProxyDll = true; }
+      if (needToCreateProxyDll) {
+        string sourceCodes = File.ReadAllText(tplFile);
+        sourceCodes = sourceCodes.Replace("%SubassemblyClassName_Proxy%", "MELDAVEL_Kerb_Barrier");
+        sourceCodes = sourceCodes.Replace("%XamlFileName_Proxy%", "f59d6d09bd2c4feea2e2642ee5cfa619");
+        sourceCodes = sourceCodes.Replace("%Version_Proxy%", "12.0.842.0");
+        string windowsHooksAssembly = "System.Windows.Forms.dll";
+        string assemblyReferenced1 = "Microsoft.CSharp.dll";
+        string assemblyReferenced2 = "System.dll";
+        string[] assembliesReferenced = new string[3] { windowsHooksAssembly, assemblyReferenced1, assemblyReferenced2 };
+        // The old library is deleted first, so a failed compile leaves no stale copy behind and
+        // the next load rebuilds it.
+        if (File.Exists(dllFile)) File.Delete(dllFile);
+        CompileCodes(sourceCodes, assembliesReferenced, dllFile); }
+      InitializeMethods(dllFile); }
+    /// <summary>
+    /// Any load failure is swallowed, leaving the fields null, so the forwarding methods below then
+    /// throw when invoked.
+    /// </summary>
+    private static void InitializeMethods(string dllFile) { try { Assembly assembly = Assembly.LoadFrom(dllFile);
+        // The second argument makes a missing type throw rather than return null.
+        Type type = assembly.GetType("Autodesk.SubassemblyComposer.CivilRuntime.MELDAVEL_Kerb_Barrier", true);
+        _DrawMethod = type.GetMethod("Draw");
+        _GetLogicalNamesMethod = type.GetMethod("GetLogicalNames");
+        _GetInputParametersMethod = type.GetMethod("GetInputParameters");
+        _GetOutputParametersMethod = type.GetMethod("GetOutputParameters");
+        _subassemblyProxy = Activator.CreateInstance(type); }
+      catch (Exception) { } }
+    private static void CompileCodes(string sourceCodes, string[] assembliesReferenced, string outputDLLPath) {
+      // The third argument asks CodeDOM to keep the compiled library in memory as well as writing
+      // it to the output path.
+      var cparams = new System.CodeDom.Compiler.CompilerParameters(assembliesReferenced, outputDLLPath, true);
+      cparams.GenerateExecutable = false;
+      using (var provider = new Microsoft.CSharp.CSharpCodeProvider()) {
+        var cr = provider.CompileAssemblyFromSource(cparams, sourceCodes);
+        // Compile errors end the static constructor, so this type cannot be initialized again in
+        // the same process.
+        if (cr.Errors.HasErrors) throw new ApplicationException("Failed to compile assembly from source!" + cr.Errors.ToString()); } }
+    public void Draw() { _DrawMethod.Invoke(_subassemblyProxy, null); }
+    public void GetLogicalNames() { _GetLogicalNamesMethod.Invoke(_subassemblyProxy, null); }
+    public void GetOutputParameters() { _GetOutputParametersMethod.Invoke(_subassemblyProxy, null); }
+    public void GetInputParameters() { _GetInputParametersMethod.Invoke(_subassemblyProxy, null); } } } //namespace Subassembly
