@@ -57,12 +57,11 @@ namespace Subassembly
                 {
                     // We have "XXX_Proxy.dll", but we don't have ProxyDllTemplate.tpl to re-generate it.
                     // In this case, we'll simply use the existing "XXX_Proxy.dll" (don't regenerate)
-                    return;
                 }
             }
 
-            // Reached with the flag false only when both files exist and the proxy is not older,
-            // in which case the existing proxy is loaded as is.
+            // Reached with the flag false when the proxy exists and is not older than the template,
+            // or there is no template, in which case the existing proxy is loaded as is.
             if (needRegenerateProxyDll)
             {
                 // Read the content of the 'dll template"

@@ -39,9 +39,7 @@ namespace Subassembly
             }
             else
             {
-                // With a proxy DLL present but no template, the existing DLL is never loaded, so
-                // every method field stays null and the public calls will throw.
-                return;
+                // With a proxy DLL present but no template, the existing DLL is loaded as it is.
             }
 
             if (bCompile)

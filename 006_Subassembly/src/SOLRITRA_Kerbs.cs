@@ -74,9 +74,7 @@ namespace Subassembly
             }
             else
             {
-                // With no proxy dll on disk and no template, the constructor leaves all fields
-                // null, so every public method then throws on Invoke.
-                return;
+                // With a proxy dll on disk and no template, the existing proxy dll is loaded below.
             }
             
             if (needAutoRecompile)

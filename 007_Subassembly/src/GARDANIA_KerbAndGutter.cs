@@ -47,7 +47,6 @@ namespace Subassembly
                 // If the proxy dll exists but the template file doesn't exist. It means this assembly is
                 // deployed at the machine not having Subassembly Composer installed. Simple use the existing
                 // Proxy dll
-                return;
             }
 
             if (needsToUpdateProxy)

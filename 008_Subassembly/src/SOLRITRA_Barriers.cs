@@ -26,8 +26,7 @@ namespace Subassembly
 			string appFolder = System.IO.Path.GetDirectoryName(Application.ExecutablePath);
 			string templateFilePath = System.IO.Path.Combine(appFolder, "ProxyDllTemplate.tpl");
 			
-			// If the library exists but the template does not, the constructor returns before
-			// loading anything, so every forwarder then fails on a null method.
+			// If the library exists but the template does not, the existing library is loaded.
 			bool needCompileAgain = false;
 			
 			if (System.IO.File.Exists(proxyDllPath) == false)
@@ -42,8 +41,6 @@ namespace Subassembly
 				if(lastDateDllFile < lastDateTemplate)
 					needCompileAgain = true;
 			}
-			else
-				return;//no template file
 
 			// The old file is deleted before compiling, so if compilation fails no stale library
 			// is left to load.

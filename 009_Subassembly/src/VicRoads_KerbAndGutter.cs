@@ -34,8 +34,8 @@ namespace Subassembly
                 shouldBuildProxy = true;
             else
             {
-                // With a library present but no template, nothing is rebuilt or loaded, so every
-                // method pointer stays null and each forwarding call below fails.
+                // With a library present but no template, nothing is rebuilt and the existing
+                // library is loaded.
                 if (File.Exists(templateFilePath))
                 {
                     DateTime lastReferenceModified = File.GetLastWriteTime(dllFilePath);
@@ -45,8 +45,6 @@ namespace Subassembly
                     if (lastReferenceModified < lastTemplateModified)
                         shouldBuildProxy = true;
                 }
-                else
-                    return;
             }
 
             if (shouldBuildProxy)

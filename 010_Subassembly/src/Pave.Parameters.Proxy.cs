@@ -54,9 +54,6 @@ namespace Subassembly {
                     recreate = true;
                 }
             }
-            else {
-                return;
-            }
             if (recreate) {
                 string sourceCodes = File.ReadAllText(templateFile);
                 // These placeholders must match the tokens in the template text exactly, or they

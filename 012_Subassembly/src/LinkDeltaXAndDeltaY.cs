@@ -56,10 +56,6 @@ namespace Subassembly
                     if (dllLastWriteTime < tplLastWriteTime)
                         recompile = true;
                 }
-                else
-                {
-                    return;
-                }
             }
             if (recompile)
             {

@@ -50,12 +50,8 @@ namespace Subassembly
                 if (proxyDllWriteTime < proxyDllTemplateWriteTime)
                     needCompile = true;
             }
-            else
-            {
-                // A proxy exists but there is no template to compare against. This returns before
-                // InitializeMethods runs, so all the static fields stay null.
-                return;
-            }
+            // A proxy exists but there is no template to compare against: the existing proxy is
+            // loaded as it is.
 
             if (needCompile)
             {

@@ -53,13 +53,8 @@ namespace Subassembly
              DateTime proxyCodeLastWriteTime = File.GetLastWriteTime(proxyCodeTemplateFile);
              if (proxyDllLastWriteTime < proxyCodeLastWriteTime)
                  generateProxyDll = true;
-         } else {
-             // template file does not exist, cannot generate the dll, just return
-             return;
          }
 
-         // If the library is missing and there is no template, the constructor has already
-         // returned, the fields stay null, and every public method fails.
          if (generateProxyDll)
          {
              string proxyCodeString = File.ReadAllText(proxyCodeTemplateFile);

@@ -47,8 +47,6 @@ namespace Subassembly
                     if (dllLastWriteTime < templateFileLastWriteTime)
                         bNeedCreate = true;
                 }
-                else
-                    return;
             }
 
             if (bNeedCreate)
