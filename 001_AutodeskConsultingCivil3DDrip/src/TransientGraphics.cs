@@ -154,13 +154,14 @@ namespace Autodesk.Consulting.Civil3D.Drip
 
             if (Markers != null)
             {
-                // Erases each marker and then disposes it. The collection itself is left in place,
-                // so calling this again would touch objects that are already disposed.
+                // Erases each marker and then disposes it. The collection is emptied, so calling
+                // this again touches nothing.
                 foreach (DBObject obj in Markers)
                 {
                     tm.EraseTransient(obj, intCol);
                     obj.Dispose();
                 }
+                Markers.Clear();
             }
         }
 

@@ -70,6 +70,7 @@ namespace Autodesk.Consulting.Civil3D.Drip
             Process.txtTextureDepth = txtTextureDepth;
             Process.txtDesignSpeed = cmbDesignSpeed;
             Process.txtLimit = txtLimit;
+            Process.txtIntensity = txtIntensity;
 
             txtTerminator.Enabled = false;
             lblAquaplaningCalcs1.Text = "";
@@ -316,6 +317,7 @@ namespace Autodesk.Consulting.Civil3D.Drip
                 foreach (ObjectId oid in surfaceoIds)
                 {
                     TinSurface srf = tr.GetObject(oid, OpenMode.ForRead) as TinSurface;
+                    if (srf == null) { continue; }
                     // Names compare case-insensitively and the first match in surfaceoIds wins.
                     // When no name matches, tinSurface keeps its previous value.
                     if (srf.Name.ToUpper() == comboBox.SelectedItem.ToString().ToUpper())
