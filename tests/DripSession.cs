@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Windows.Forms;
 using Autodesk.Consulting.Civil3D.Drip;
 using Autodesk.Consulting.Civil3D.Drip.XML;
@@ -20,7 +21,12 @@ namespace Drip.Tests
 
         public DripSession(string drawing, bool keepXml = false)
         {
-            if (!keepXml) { File.Delete(XMLUtils.xmlFileName); }
+            if (!keepXml)
+            {
+                // As in a new session of the host: no Drip.xml yet, and no records read.
+                File.Delete(XMLUtils.xmlFileName);
+                XMLUtils.dwgs = null;
+            }
             Document = Application.DocumentManager.Open(Path.Combine(Drawings, drawing), false);
             Console.SetOut(screen);
             new Commands().CmdDrip();
@@ -39,6 +45,21 @@ namespace Drip.Tests
         }
 
         public string Text(string name) => Get<Control>(name).Text;
+
+        /// <summary>A private field of the form, such as the waterdrop that it drew.</summary>
+        public T Field<T>(string name)
+        {
+            return (T)typeof(frmDrip).GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Form);
+        }
+
+        /// <summary>Picks the start point and the terminator and fills in the inputs.</summary>
+        public void Prepare(string point, string terminator, string textureDepth, string intensity)
+        {
+            Click("btnPoint", point + "\n\n");
+            Click("btnTerminator", terminator);
+            Get<TextBox>("txtTextureDepth").Text = textureDepth;
+            Get<TextBox>("txtIntensity").Text = intensity;
+        }
 
         /// <summary>Clicks the button with the command line's answers.</summary>
         public void Click(string button, string answers = "")
