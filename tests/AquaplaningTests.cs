@@ -77,6 +77,11 @@ namespace Drip.Tests
 
                 Assert.Contains("crosses the terminator 1 time(s)", session.Text("lblWarnings"));
                 Assert.Equal("", session.Text("lblAquaplaningResult"));
+
+                // A start point off the surface has no path, so nothing crosses the terminator.
+                session.Click("btnPoint", "50,50\n\n");
+                session.Click("btnDrip");
+                Assert.Contains("crosses the terminator 0 time(s)", session.Text("lblWarnings"));
             }
         }
 

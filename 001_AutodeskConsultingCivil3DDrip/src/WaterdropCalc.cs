@@ -20,7 +20,8 @@ namespace Autodesk.Consulting.Civil3D.Drip.Data
             List<Point3d> terminator = GetVertices(featureline);
             int crossings = 0;
             Point3d? lastCrossing = null;
-            FlowPath.Add(drop[0]);
+            // A waterdrop with no path (a red cross) has no crossings.
+            FlowPath.AddRange(drop.GetRange(0, Math.Min(1, drop.Count)));
             for (int i = 1; i < drop.Count; i++)
             {
                 // The crossings on this segment, in order along it.

@@ -120,7 +120,7 @@ namespace Autodesk.AutoCAD.DatabaseServices
         internal readonly List<Point3d> Vertices = new List<Point3d>();
 
         public virtual double StartParam => 0;
-        public virtual double EndParam => Math.Max(Vertices.Count - 1, 0);
+        public virtual double EndParam => Vertices.Count - 1;
 
         public virtual Point3d GetPointAtParameter(double value)
         {
