@@ -79,10 +79,6 @@ namespace Autodesk.AutoCAD.Runtime
     [Flags]
     public enum CommandFlags
     {
-        Modal = 0,
-        Transparent = 1,
-        UsePickSet = 2,
-        Redraw = 4,
         Session = 0x200000,
     }
 
@@ -91,10 +87,7 @@ namespace Autodesk.AutoCAD.Runtime
     {
         public CommandClassAttribute(Type type)
         {
-            Type = type;
         }
-
-        public Type Type { get; }
     }
 
     [AttributeUsage(AttributeTargets.Method)]
@@ -103,10 +96,8 @@ namespace Autodesk.AutoCAD.Runtime
         public CommandMethodAttribute(string globalName, CommandFlags flags)
         {
             GlobalName = globalName;
-            Flags = flags;
         }
 
         public string GlobalName { get; }
-        public CommandFlags Flags { get; }
     }
 }

@@ -99,8 +99,6 @@ namespace Autodesk.Civil.DatabaseServices
 
     public enum FeatureLinePointType
     {
-        PIPoint = 1,
-        ElevationPoint = 2,
         AllPoints = 3,
     }
 

@@ -12,16 +12,12 @@ namespace Autodesk.AutoCAD.DatabaseServices
     public enum OpenMode
     {
         ForRead = 0,
-        ForWrite = 1,
-        ForNotify = 2,
     }
 
     public enum LineWeight
     {
         LineWeight000 = 0,
-        LineWeight030 = 30,
         LineWeight050 = 50,
-        LineWeight070 = 70,
     }
 
     public enum Poly3dType
@@ -85,11 +81,8 @@ namespace Autodesk.AutoCAD.DatabaseServices
     {
         public ObjectId ObjectId { get; internal set; }
 
-        public bool IsDisposed { get; private set; }
-
         public void Dispose()
         {
-            IsDisposed = true;
         }
     }
 
@@ -141,9 +134,6 @@ namespace Autodesk.AutoCAD.DatabaseServices
             Vertices.Add(pointer1);
             Vertices.Add(pointer2);
         }
-
-        public Point3d StartPoint => Vertices[0];
-        public Point3d EndPoint => Vertices[1];
     }
 
     public class Polyline : Curve
@@ -186,24 +176,21 @@ namespace Autodesk.AutoCAD.Colors
     public enum ColorMethod
     {
         ByLayer = 192,
-        ByBlock = 193,
         ByAci = 195,
     }
 
     public class Color
     {
-        private Color(ColorMethod colorMethod, short colorIndex)
+        private Color(short colorIndex)
         {
-            ColorMethod = colorMethod;
             ColorIndex = colorIndex;
         }
 
-        public ColorMethod ColorMethod { get; }
         public short ColorIndex { get; }
 
         public static Color FromColorIndex(ColorMethod colorMethod, short colorIndex)
         {
-            return new Color(colorMethod, colorIndex);
+            return new Color(colorIndex);
         }
     }
 }
@@ -215,8 +202,6 @@ namespace Autodesk.AutoCAD.GraphicsInterface
         DirectShortTerm = 0,
         Highlight = 1,
         DirectTopmost = 2,
-        Main = 3,
-        Contrast = 4,
     }
 
     public class Drawable

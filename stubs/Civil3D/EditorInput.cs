@@ -11,7 +11,6 @@ namespace Autodesk.AutoCAD.EditorInput
 {
     public enum PromptStatus
     {
-        Error = -5001,
         Cancel = -5002,
         None = 5000,
         OK = 5100,
