@@ -74,7 +74,6 @@ namespace Autodesk.Consulting.Civil3D.Drip.XML
         /// </summary>
         public static void UpdateXMLFileContents(DrawingXML drawing)
         {
-            if (!dwgs.Contains(drawing)) { dwgs.Add(drawing); }
             XmlSerializer writer = new XmlSerializer(typeof(List<DrawingXML>));
             using (StreamWriter file = new StreamWriter(xmlFileName))
             {
