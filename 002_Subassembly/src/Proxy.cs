@@ -40,8 +40,8 @@ namespace Subassembly { internal class MELDAVEL_Kerb_Barrier { private static ob
         CompileCodes(sourceCodes, assembliesReferenced, dllFile); }
       InitializeMethods(dllFile); }
     /// <summary>
-    /// Any load failure is swallowed, leaving the fields null, so the forwarding methods below then
-    /// throw when invoked.
+    /// Any load failure is thrown on out of the static constructor, so the type cannot be used and
+    /// the failure names its cause.
     /// </summary>
     private static void InitializeMethods(string dllFile) { try { Assembly assembly = Assembly.LoadFrom(dllFile);
         // The second argument makes a missing type throw rather than return null.
@@ -51,7 +51,7 @@ namespace Subassembly { internal class MELDAVEL_Kerb_Barrier { private static ob
         _GetInputParametersMethod = type.GetMethod("GetInputParameters");
         _GetOutputParametersMethod = type.GetMethod("GetOutputParameters");
         _subassemblyProxy = Activator.CreateInstance(type); }
-      catch (Exception) { } }
+      catch (Exception) { throw; } }
     private static void CompileCodes(string sourceCodes, string[] assembliesReferenced, string outputDLLPath) {
       // The third argument asks CodeDOM to keep the compiled library in memory as well as writing
       // it to the output path.
@@ -61,7 +61,7 @@ namespace Subassembly { internal class MELDAVEL_Kerb_Barrier { private static ob
         var cr = provider.CompileAssemblyFromSource(cparams, sourceCodes);
         // Compile errors end the static constructor, so this type cannot be initialized again in
         // the same process.
-        if (cr.Errors.HasErrors) throw new ApplicationException("Failed to compile assembly from source!" + cr.Errors.ToString()); } }
+        if (cr.Errors.HasErrors) throw new ApplicationException("Failed to compile assembly from source!" + string.Join(Environment.NewLine, System.Linq.Enumerable.Cast<System.CodeDom.Compiler.CompilerError>(cr.Errors))); } }
     public void Draw() { _DrawMethod.Invoke(_subassemblyProxy, null); }
     public void GetLogicalNames() { _GetLogicalNamesMethod.Invoke(_subassemblyProxy, null); }
     public void GetOutputParameters() { _GetOutputParametersMethod.Invoke(_subassemblyProxy, null); }

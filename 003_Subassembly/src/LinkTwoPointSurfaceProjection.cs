@@ -8,8 +8,8 @@ namespace Subassembly
     class LinkTwoPointSurfaceProjection
     {
         /// <summary>
-        /// Stays null whenever InitializeMethods fails, so every later Invoke is made on a null
-        /// target or through a null MethodInfo.
+        /// Set by InitializeMethods; a failure there is thrown on, so the class is never used
+        /// without it.
         /// </summary>
         private static object _subassemblyProxy = null;
         private static MethodInfo _DrawMethod = null;
@@ -97,8 +97,8 @@ namespace Subassembly
         }
 
         /// <summary>
-        /// Any failure to load the assembly, find the type or construct it is swallowed here,
-        /// leaving the static fields partly or wholly null.
+        /// Any failure to load the assembly, find the type or construct it is thrown on out of the
+        /// static constructor, with its cause.
         /// </summary>
         private static void InitializeMethods(string dllFile)
         {
@@ -126,6 +126,7 @@ namespace Subassembly
             }
             catch (Exception)
             {
+                throw;
             }
         }
 
@@ -146,7 +147,7 @@ namespace Subassembly
                 var results = cSharpCodeProvider.CompileAssemblyFromSource(compileParameter, sourceCodes);
                 if (results.Errors.HasErrors)
                 {
-                    throw new System.ApplicationException("Failed to compile assembly from source!" + results.Errors.ToString());
+                    throw new System.ApplicationException("Failed to compile assembly from source!" + string.Join(Environment.NewLine, System.Linq.Enumerable.Cast<System.CodeDom.Compiler.CompilerError>(results.Errors)));
                 }
             }
         }

@@ -71,8 +71,8 @@ namespace Subassembly
         {
             try
             {
-                // Any load, lookup or construction failure is swallowed, leaving the remaining
-                // fields null; later calls then fail with a NullReferenceException.
+                // Any load, lookup or construction failure is thrown on out of the static
+                // constructor, with its cause.
                 Assembly subassemblyProxyAssembly = Assembly.LoadFrom(dllFile);
                 Type subassemblyProxyType = subassemblyProxyAssembly.GetType("Autodesk.SubassemblyComposer.CivilRuntime.GARDANIA_Kerb", true);
           
@@ -86,6 +86,7 @@ namespace Subassembly
             }
             catch (Exception)
             {
+                throw;
             }
         }
         private static void CompileCodes(string sourceCodes, string[] assembliesReferenced, string outputDLLPath)
@@ -97,7 +98,7 @@ namespace Subassembly
                 CompilerResults results = csp.CompileAssemblyFromSource(parameters, sourceCodes);
                 if (results.Errors.HasErrors)
                 {
-                    throw new ApplicationException("Failed to compile assembly from source!" + results.Errors.ToString());
+                    throw new ApplicationException("Failed to compile assembly from source!" + string.Join(Environment.NewLine, System.Linq.Enumerable.Cast<CompilerError>(results.Errors)));
                 }
             }
         }

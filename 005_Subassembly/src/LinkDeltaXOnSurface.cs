@@ -83,6 +83,7 @@ namespace Subassembly
             }
             catch (Exception)
             {
+                throw;
             }
         }
 
@@ -103,7 +104,7 @@ namespace Subassembly
                 // TypeInitializationException and the type stays unusable.
                 if (cr.Errors.HasErrors)
                 {
-                    throw new ApplicationException("Failed to compile assembly from source!" + cr.Errors.ToString());
+                    throw new ApplicationException("Failed to compile assembly from source!" + string.Join(Environment.NewLine, System.Linq.Enumerable.Cast<System.CodeDom.Compiler.CompilerError>(cr.Errors)));
                 }
             }
         }

@@ -122,8 +122,8 @@ namespace Subassembly
         /// <param name="dllFile"> Subassembly's proxy file name on the disk.</param>
         private static void InitializeMethods(string dllFile)
         {
-            // Any load, type lookup or construction failure is swallowed, leaving some or all of
-            // the fields null; callers then fail at Invoke rather than here.
+            // Any load, type lookup or construction failure is thrown on out of the static
+            // constructor, so callers never reach Invoke without the proxy.
             try
             {
                 // Dynamically load assembly from file.
@@ -146,6 +146,7 @@ namespace Subassembly
             }
             catch (System.Exception)
             {
+                throw;
             }
             
         }
@@ -176,7 +177,7 @@ namespace Subassembly
                     // Thrown out of the static constructor, this surfaces as
                     // TypeInitializationException and disables the type for the rest of the app
                     // domain.
-                    throw new System.ApplicationException("Failed to compile assembly from source!" + results.Errors.ToString());
+                    throw new System.ApplicationException("Failed to compile assembly from source!" + string.Join(System.Environment.NewLine, System.Linq.Enumerable.Cast<System.CodeDom.Compiler.CompilerError>(results.Errors)));
                 }
             }
         }

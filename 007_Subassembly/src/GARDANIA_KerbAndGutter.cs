@@ -82,7 +82,7 @@ namespace Subassembly
             {
                 Assembly assm = Assembly.LoadFrom(dllFile);
                 // The true argument makes a missing type throw rather than return null, which
-                // sends control to the empty catch.
+                // sends control to the catch, which throws it on.
                 Type classType = assm.GetType("Autodesk.SubassemblyComposer.CivilRuntime.GARDANIA_KerbAndGutter", true);
                 _DrawMethod = classType.GetMethod("Draw");
                 _GetLogicalNamesMethod = classType.GetMethod("GetLogicalNames");
@@ -93,6 +93,7 @@ namespace Subassembly
             }
             catch (Exception)
             {
+                throw;
             }
         }
 
@@ -108,7 +109,7 @@ namespace Subassembly
                 if (cr.Errors.HasErrors)
                 {
                     // CompilerErrorCollection.ToString gives the type name, not the error texts.
-                    throw new System.ApplicationException("Failed to compile assembly from source!" + cr.Errors.ToString());
+                    throw new System.ApplicationException("Failed to compile assembly from source!" + string.Join(Environment.NewLine, System.Linq.Enumerable.Cast<CompilerError>(cr.Errors)));
                 }
             }
         }

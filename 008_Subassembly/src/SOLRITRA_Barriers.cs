@@ -83,7 +83,7 @@ namespace Subassembly
                results = cs.CompileAssemblyFromSource(compilerparams, sourceCodes);
 			   if(results.Errors.HasErrors)
 			   {
-				   throw new System.ApplicationException("Failed to compile assembly from source!" + results.Errors.ToString());
+				   throw new System.ApplicationException("Failed to compile assembly from source!" + string.Join(Environment.NewLine, System.Linq.Enumerable.Cast<CompilerError>(results.Errors)));
 			   }
 			}
 			finally
@@ -94,8 +94,8 @@ namespace Subassembly
 		}
 
 		/// <summary>
-		/// Any failure while loading is swallowed and leaves the method fields null, so later calls
-		/// to Draw and the other forwarders throw instead.
+		/// Any failure while loading is thrown on out of the static constructor, with its cause, so
+		/// Draw and the other forwarders are never reached without the proxy.
 		/// </summary>
 		static void InitializeMethods(string dllFile)
 		{
@@ -114,6 +114,7 @@ namespace Subassembly
 			}
 			catch(System.Exception)
 			{
+				throw;
 			}
 		}
 

@@ -75,8 +75,8 @@ namespace Subassembly
         {
             try
             {
-                // Any load, lookup or construction failure is swallowed, leaving the fields null;
-                // the forwarding methods then throw on first use.
+                // Any load, lookup or construction failure is thrown on out of the static
+                // constructor, with its cause.
                 var refAssembly = Assembly.LoadFrom(dllFile);
                 // The second argument makes a missing type throw here rather than return null.
                 var subType = refAssembly.GetType("Autodesk.SubassemblyComposer.CivilRuntime.VicRoads_KerbAndGutter", true);
@@ -89,7 +89,7 @@ namespace Subassembly
                 _subassemblyProxy = Activator.CreateInstance(subType);
             }
             catch (Exception)
-            {}
+            { throw; }
         }
 
         private static void CompileCodes(string sourceCodes, string[] assembliesReferenced, string outputDLLPath)
@@ -106,7 +106,7 @@ namespace Subassembly
                 {
                     // Compile errors escape the static constructor, so the class stays unusable
                     // for the rest of the process.
-                    throw new ApplicationException("Failed to compile assembly from source!" + cr.Errors.ToString());
+                    throw new ApplicationException("Failed to compile assembly from source!" + string.Join(Environment.NewLine, System.Linq.Enumerable.Cast<CompilerError>(cr.Errors)));
                 }
             }
         }

@@ -90,6 +90,7 @@ namespace Subassembly {
                 _subassemblyProxy = Activator.CreateInstance(proxyType);
             }
             catch (Exception) {
+                throw;
             }
         }
         
@@ -109,7 +110,7 @@ namespace Subassembly {
                     // When thrown during the static constructor, this surfaces to callers as a
                     // TypeInitializationException.
                     throw new ApplicationException("Failed to compile assembly from source!" + 
-                            cr.Errors.ToString());
+                            string.Join(Environment.NewLine, System.Linq.Enumerable.Cast<CompilerError>(cr.Errors)));
                 }
             }
         }

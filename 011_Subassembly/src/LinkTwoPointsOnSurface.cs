@@ -110,12 +110,13 @@ namespace Subassembly
                 _GetInputParametersMethod = proxyType.GetMethod("GetInputParameters");
                 _GetOutputParametersMethod = proxyType.GetMethod("GetOutputParameters");
 
-                // Any failure from here back to loading the file is swallowed, leaving the proxy
-                // and some method fields null; later calls then fail with a null reference.
+                // Any failure from here back to loading the file is thrown on out of the static
+                // constructor, with its cause.
                 _subassemblyProxy = Activator.CreateInstance(proxyType);
             }
             catch (Exception)
             {
+                throw;
             }
         }
 
@@ -133,7 +134,7 @@ namespace Subassembly
                 {
                     // Thrown from the static constructor, so it surfaces as a
                     // TypeInitializationException on first use of the class.
-                    throw new ApplicationException("Failed to compile assembly from source!" + cr.Errors.ToString());
+                    throw new ApplicationException("Failed to compile assembly from source!" + string.Join(Environment.NewLine, System.Linq.Enumerable.Cast<CompilerError>(cr.Errors)));
                 }
             }
         }

@@ -101,6 +101,7 @@ namespace Subassembly
             }
             catch (Exception)
             {
+                throw;
             }
         }
 
@@ -117,7 +118,7 @@ namespace Subassembly
                 {
                     // The message lists the compiler error collection, so a template mistake shows
                     // up here.
-                    throw new System.ApplicationException("Failed to compile assembly from source!" + cr.Errors.ToString());
+                    throw new System.ApplicationException("Failed to compile assembly from source!" + string.Join(Environment.NewLine, System.Linq.Enumerable.Cast<System.CodeDom.Compiler.CompilerError>(cr.Errors)));
                 }
             }
 

@@ -85,7 +85,7 @@ namespace Subassembly
             try
             {
                 Assembly assembly = Assembly.LoadFrom(dllFile);
-                // Passing true makes a missing type throw, and the catch below handles it. Fields
+                // Passing true makes a missing type throw, and the catch below throws it on. Fields
                 // assigned before a failure keep their values, while _subassemblyProxy stays null.
                 Type subassemblyProxyType = assembly.GetType("Autodesk.SubassemblyComposer.CivilRuntime.NumberTransform", true);
                 _DrawMethod = subassemblyProxyType.GetMethod("Draw");
@@ -100,6 +100,7 @@ namespace Subassembly
                 // 1. Dll path is changed, maybe sda/dll file is moved to a different place.
                 // 2. Dll file is corrupted.
                 // 3. Loaded dll is not the dll file we thought, it could be linked to another sda and some process happens to write on it.
+                throw;
             }
         }
 
@@ -119,7 +120,7 @@ namespace Subassembly
                 {
                     // The exception escapes the static constructor, which makes this type unusable
                     // for the rest of the process.
-                    throw new ApplicationException("Failed to compile assembly from source!" + results.Errors.ToString());
+                    throw new ApplicationException("Failed to compile assembly from source!" + string.Join(Environment.NewLine, System.Linq.Enumerable.Cast<CompilerError>(results.Errors)));
                 }
             }
         }

@@ -85,8 +85,8 @@ namespace Subassembly
       {
          try
          {
-            // Any failure here is swallowed, so the fields that were not reached stay null and the
-            // public methods that use them fail later instead.
+            // Any failure here is thrown on out of the static constructor, with its cause, so the
+            // public methods never run without the proxy.
             Assembly proxyAssembly = Assembly.LoadFrom(dllFile);
             Type type = proxyAssembly.GetType("Autodesk.SubassemblyComposer.CivilRuntime.MathOperator", true);
             _DrawMethod = type.GetMethod("Draw");
@@ -96,7 +96,7 @@ namespace Subassembly
             _subassemblyProxy = Activator.CreateInstance(type);
          }
          catch(Exception)
-         { }
+         { throw; }
       }
 
       private static void CompileCodes(string sourceCodes, string[] assembliesReferenced, string outputDLLPath)
@@ -110,7 +110,7 @@ namespace Subassembly
              CompilerResults cr = provider.CompileAssemblyFromSource(cp, sourceCodes);
              if (cr.Errors.HasErrors) 
              { 
-                 throw new System.ApplicationException("Failed to compile assembly from source!" + cr.Errors.ToString()); 
+                 throw new System.ApplicationException("Failed to compile assembly from source!" + string.Join(Environment.NewLine, System.Linq.Enumerable.Cast<CompilerError>(cr.Errors))); 
              }
          }
       }
@@ -119,8 +119,8 @@ namespace Subassembly
       #region Public Methods
 
       /// <summary>
-      /// Needs the static constructor to have loaded the library; otherwise the method field is
-      /// null.
+      /// Needs the static constructor to have loaded the library; otherwise the class cannot be
+      /// used.
       /// </summary>
       public void Draw()
       {

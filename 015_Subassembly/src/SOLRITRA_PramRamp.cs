@@ -76,8 +76,8 @@ namespace Subassembly
 
         static void InitializeMethods(string dllFile)
         {
-            // Any failure while loading, finding the type or creating the instance is swallowed,
-            // leaving whichever fields were set before the failure and a null proxy.
+            // Any failure while loading, finding the type or creating the instance is thrown on out
+            // of the static constructor, with its cause.
             try
             {
                 // Load the dll file
@@ -99,7 +99,7 @@ namespace Subassembly
             }
             catch (System.Exception)
             {
-
+                throw;
             }
         }
 
@@ -117,7 +117,7 @@ namespace Subassembly
                 { 
                     // Errors abort the type initializer, so every later use of this class throws
                     // TypeInitializationException.
-                    throw new System.ApplicationException("Failed to compile assembly from source!" + results.Errors.ToString());
+                    throw new System.ApplicationException("Failed to compile assembly from source!" + string.Join(Environment.NewLine, System.Linq.Enumerable.Cast<CompilerError>(results.Errors)));
                 }
             }
         }
