@@ -124,8 +124,10 @@ namespace Autodesk.Consulting.Civil3D.Drip
                 if (File.Exists(XMLUtils.xmlFileName))
                 {
                     XmlSerializer reader = new XmlSerializer(typeof(List<DrawingXML>));
-                    StreamReader file = new StreamReader(XMLUtils.xmlFileName);
-                    XMLUtils.dwgs = (List<Autodesk.Consulting.Civil3D.Drip.XML.DrawingXML>)reader.Deserialize(file);
+                    using (StreamReader file = new StreamReader(XMLUtils.xmlFileName))
+                    {
+                        XMLUtils.dwgs = (List<Autodesk.Consulting.Civil3D.Drip.XML.DrawingXML>)reader.Deserialize(file);
+                    }
 
                     string attrName = "DrawingName";
                     string attrString = acDoc.Name;
@@ -137,8 +139,6 @@ namespace Autodesk.Consulting.Civil3D.Drip
                     {
                         XMLUtils.InitialiseObject();
                     }
-
-                    file.Close();
                 }
                 else
                 {
@@ -334,33 +334,40 @@ namespace Autodesk.Consulting.Civil3D.Drip
         {
             lblWarnings.Text = "";
 
-            // Lock the document
-            using (acDoc.LockDocument())
+            try
             {
-                // Select the feature line
-                Autodesk.AutoCAD.Internal.Utils.SetFocusToDwgView();
-                // The form is disabled while the drawing has focus so its buttons cannot start a
-                // second selection. It is re-enabled on both returns shown.
-                this.Enabled = false;
-                if (SelectionUtils.SelectValidFeatureLine())
+                // Lock the document
+                using (acDoc.LockDocument())
                 {
-                    // The list is cleared first. If CreatePointListFactory throws, the list stays
-                    // null and btnDrip reports that no featureline is selected.
-                    ptListFeatureline = null;
-                    ProfileUtils profUtils = new ProfileUtils();
-                    ptListFeatureline = profUtils.CreatePointListFactory(SelectionUtils.resFL);
-                    // An empty list is kept as it is, and the terminator text keeps its previous
-                    // value.
-                    if (ptListFeatureline.Count == 0) { this.Enabled = true; return; }
-                    if (profUtils.IsCorridor)
+                    // Select the feature line
+                    Autodesk.AutoCAD.Internal.Utils.SetFocusToDwgView();
+                    // The form is disabled while the drawing has focus so its buttons cannot start
+                    // a second selection. It is re-enabled however the selection ends.
+                    this.Enabled = false;
+                    if (SelectionUtils.SelectValidFeatureLine())
                     {
-                        txtTerminator.Text = profUtils.CorridorName + "->" + profUtils.FeaturelineName;
+                        // The list is cleared first. If CreatePointListFactory throws, the list stays
+                        // null and btnDrip reports that no featureline is selected.
+                        ptListFeatureline = null;
+                        ProfileUtils profUtils = new ProfileUtils();
+                        ptListFeatureline = profUtils.CreatePointListFactory(SelectionUtils.resFL);
+                        // An empty list is kept as it is, and the terminator text keeps its previous
+                        // value.
+                        if (ptListFeatureline.Count == 0) { this.Enabled = true; return; }
+                        if (profUtils.IsCorridor)
+                        {
+                            txtTerminator.Text = profUtils.CorridorName + "->" + profUtils.FeaturelineName;
+                        }
+                        else
+                        {
+                            txtTerminator.Text = profUtils.SiteName + "->" + profUtils.FeaturelineName;
+                        }
                     }
-                    else
-                    {
-                        txtTerminator.Text = profUtils.SiteName + "->" + profUtils.FeaturelineName;
-                    }
+                    this.Enabled = true;
                 }
+            }
+            finally
+            {
                 this.Enabled = true;
             }
         }
