@@ -353,7 +353,7 @@ namespace Autodesk.Consulting.Civil3D.Drip
                         ptListFeatureline = profUtils.CreatePointListFactory(SelectionUtils.resFL);
                         // An empty list is kept as it is, and the terminator text keeps its previous
                         // value.
-                        if (ptListFeatureline.Count == 0) { this.Enabled = true; return; }
+                        if (ptListFeatureline.Count == 0) { return; }
                         if (profUtils.IsCorridor)
                         {
                             txtTerminator.Text = profUtils.CorridorName + "->" + profUtils.FeaturelineName;
@@ -363,7 +363,6 @@ namespace Autodesk.Consulting.Civil3D.Drip
                             txtTerminator.Text = profUtils.SiteName + "->" + profUtils.FeaturelineName;
                         }
                     }
-                    this.Enabled = true;
                 }
             }
             finally
