@@ -89,7 +89,7 @@ namespace Subassembly
 			finally
 			{
 				if(cs != null)
-					((IDisposable)cs).Dispose();
+					cs.Dispose();
 			}
 		}
 
