@@ -51,8 +51,8 @@ namespace Subassembly
 
             if (needsToUpdateProxy)
             {
-                // This step is reached only when the template exists, since a missing library with
-                // no template is the one path here that skips the existence check.
+                // A missing library leads here without the template being checked; with no
+                // template, ReadAllText throws out of the static constructor.
                 string fileContent = File.ReadAllText(templateCodeFile);
                 string proxyCode = fileContent.Replace("%SubassemblyClassName_Proxy%", "GARDANIA_KerbAndGutter");
                 proxyCode = proxyCode.Replace("%XamlFileName_Proxy%", "5c444032599146dcba2230a14625281d");
@@ -60,8 +60,8 @@ namespace Subassembly
 
                 string windowsFormsDll = "System.Windows.Forms.dll";
                 string cSharpDll = "Microsoft.CSharp.dll";
-                string linqDll = "System.dll";
-                string[] assembliesReferenced = new string[] { windowsFormsDll, cSharpDll, linqDll };
+                string systemDll = "System.dll";
+                string[] assembliesReferenced = new string[] { windowsFormsDll, cSharpDll, systemDll };
 
                 if (File.Exists(proxyDllFile))
                 {
@@ -99,7 +99,7 @@ namespace Subassembly
 
         private static void CompileCodes(string sourceCodes, string[] assembliesReferenced, string outputDLLPath)
         {
-            // The true argument keeps the compiled library in memory only.
+            // The true argument asks for debug information.
             CompilerParameters cp = new CompilerParameters(assembliesReferenced, outputDLLPath, true);
             cp.GenerateExecutable = false;
 

@@ -20,8 +20,8 @@ namespace Subassembly
         {
             string startupPath = System.IO.Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location);
             string proxyDLLFile = System.IO.Path.Combine(startupPath, "5a2edcc44fc448bc93a5e7a4a305aa86_Proxy.dll");
-            string androidStudiolParentFolder = System.IO.Path.GetDirectoryName(System.Windows.Forms.Application.ExecutablePath);
-            string tempalteFile = System.IO.Path.Combine(androidStudiolParentFolder, "ProxyDllTemplate.tpl");
+            string templateFolder = System.IO.Path.GetDirectoryName(System.Windows.Forms.Application.ExecutablePath);
+            string templateFile = System.IO.Path.Combine(templateFolder, "ProxyDllTemplate.tpl");
 
             bool isRefreshRequired = false;
             // Any existing library is reused when the template is absent; a missing library is
@@ -30,10 +30,10 @@ namespace Subassembly
                 isRefreshRequired = true;
             else
             {
-                if (System.IO.File.Exists(tempalteFile))
+                if (System.IO.File.Exists(templateFile))
                 {
                     var proxyDLLWriteTime = System.IO.File.GetLastWriteTime(proxyDLLFile);
-                    var templateWriteTime = System.IO.File.GetLastWriteTime(tempalteFile);
+                    var templateWriteTime = System.IO.File.GetLastWriteTime(templateFile);
                     // A template newer than the library forces a rebuild, so an edited template
                     // takes effect on the next type initialization.
                     if (proxyDLLWriteTime < templateWriteTime)
@@ -45,7 +45,7 @@ namespace Subassembly
 
             if (isRefreshRequired)
             {
-                string sourceCodesTemplate = System.IO.File.ReadAllText(tempalteFile);
+                string sourceCodesTemplate = System.IO.File.ReadAllText(templateFile);
                 string sourceCodes = sourceCodesTemplate.Replace("%SubassemblyClassName_Proxy%", "LinkDeltaXOnSurface");
                 sourceCodes = sourceCodes.Replace("%XamlFileName_Proxy%", "5a2edcc44fc448bc93a5e7a4a305aa86");
                 sourceCodes = sourceCodes.Replace("%Version_Proxy%", "12.0.842.0");
@@ -71,8 +71,8 @@ namespace Subassembly
             {
                 // LoadFrom keeps the library loaded for the life of the application domain, so a
                 // rebuilt library is picked up only after a restart.
-                Assembly ass = Assembly.LoadFrom(dllFile);
-                var type = ass.GetType("Autodesk.SubassemblyComposer.CivilRuntime.LinkDeltaXOnSurface", true);
+                Assembly assembly = Assembly.LoadFrom(dllFile);
+                var type = assembly.GetType("Autodesk.SubassemblyComposer.CivilRuntime.LinkDeltaXOnSurface", true);
                 _DrawMethod = type.GetMethod("Draw");
                 _GetLogicalNamesMethod = type.GetMethod("GetLogicalNames");
                 _GetInputParametersMethod = type.GetMethod("GetInputParameters");

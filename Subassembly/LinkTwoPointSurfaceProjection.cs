@@ -108,10 +108,10 @@ namespace Subassembly
                 // You don't want to use Assembly.Load(), because the path of the assembly is not in application's probing path.
                 // Reference: https://msdn.microsoft.com/en-us/library/hh835057.aspx
                 // Use Assembly.LoadFrom() to load assembly from custom path
-                var assmeblyCreated = System.Reflection.Assembly.LoadFrom(dllFile);
+                var assemblyCreated = System.Reflection.Assembly.LoadFrom(dllFile);
 
                 // Get the type and methodinfo, and create instance of the class
-                var subassemblyProxy = assmeblyCreated.GetType("Autodesk.SubassemblyComposer.CivilRuntime.LinkTwoPointSurfaceProjection", true);
+                var subassemblyProxy = assemblyCreated.GetType("Autodesk.SubassemblyComposer.CivilRuntime.LinkTwoPointSurfaceProjection", true);
                 // GetMethod returns null rather than throwing when the name is absent, so a
                 // template lacking one of these methods loads without error and fails only at the
                 // call.

@@ -44,16 +44,16 @@ namespace Subassembly
             {
                 // If the proxy dll file exists, we need 
                 // further check if it needs to be regenerated, i.e.
-                // if the template has newer creation time 
+                // if the template has newer write time 
                 // than the proxy dll. If yes, regenerate the proxy dll 
                 // since the template might have been changed.
                 if (File.Exists(template))
                 {
-                    // Last-write times are compared, despite the variable names, so touching or
-                    // copying the template forces a rebuild.
-                    DateTime proxyCreationTime = File.GetLastWriteTime(dllfile);
-                    DateTime templateCreationTime = File.GetLastWriteTime(template);
-                    if (proxyCreationTime < templateCreationTime)
+                    // Last-write times are compared, so touching or copying the template forces a
+                    // rebuild.
+                    DateTime proxyWriteTime = File.GetLastWriteTime(dllfile);
+                    DateTime templateWriteTime = File.GetLastWriteTime(template);
+                    if (proxyWriteTime < templateWriteTime)
                     {
                         needsCreateProxyDll = true;
                     }
@@ -76,13 +76,13 @@ namespace Subassembly
                 sourceCodes = sourceCodes.Replace("%Version_Proxy%", "12.0.842.0");
 
                 const string winformDllName = "System.Windows.Forms.dll";
-                const string framworkDllName = "Microsoft.CSharp.dll";
+                const string cSharpDllName = "Microsoft.CSharp.dll";
                 const string systemDll = "System.dll";
 
                 string[] assemblyReferenced =
                 {
                     winformDllName,
-                    framworkDllName,
+                    cSharpDllName,
                     systemDll
                 };
 
@@ -122,8 +122,8 @@ namespace Subassembly
 
         private static void CompileCodes(string sourceCodes, string[] assembliesReferenced, string outputDLLPath)
         {
-            // The third argument keeps the compiled assembly on disk at the output path rather
-            // than only in memory.
+            // The third argument asks for debug information with the assembly written to the
+            // output path.
             CompilerParameters cp = new CompilerParameters(assembliesReferenced, outputDLLPath, true);
             cp.GenerateExecutable = false;
             using (CSharpCodeProvider cSharpProvider = new CSharpCodeProvider())

@@ -53,8 +53,8 @@ namespace Subassembly { internal class MELDAVEL_Kerb_Barrier { private static ob
         _subassemblyProxy = Activator.CreateInstance(type); }
       catch (Exception) { throw; } }
     private static void CompileCodes(string sourceCodes, string[] assembliesReferenced, string outputDLLPath) {
-      // The third argument asks CodeDOM to keep the compiled library in memory as well as writing
-      // it to the output path.
+      // The third argument asks CodeDOM to emit debug information with the library it writes to
+      // the output path.
       var cparams = new System.CodeDom.Compiler.CompilerParameters(assembliesReferenced, outputDLLPath, true);
       cparams.GenerateExecutable = false;
       using (var provider = new Microsoft.CSharp.CSharpCodeProvider()) {

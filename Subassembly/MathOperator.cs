@@ -101,8 +101,8 @@ namespace Subassembly
 
       private static void CompileCodes(string sourceCodes, string[] assembliesReferenced, string outputDLLPath)
       {
-         // Passing true keeps the assembly on disk at the given path, which the modification-time
-         // check above relies on.
+         // Passing true asks for debug information; the assembly is written to the given path,
+         // which the modification-time check above relies on.
          CompilerParameters cp = new CompilerParameters(assembliesReferenced, outputDLLPath, true);
          cp.GenerateExecutable = false;
          using (Microsoft.CSharp.CSharpCodeProvider provider = new Microsoft.CSharp.CSharpCodeProvider())

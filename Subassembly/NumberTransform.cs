@@ -33,8 +33,8 @@ namespace Subassembly
             // The proxy sits next to this assembly, but the template is read from the host
             // application's folder. The two directories can differ.
             string subassemblyProxyDllPathString = Path.Combine(directoryToDLL, "164c6cb167d3430fae83720338b61802_Proxy.dll");
-            string localProxyDllPathString = Path.GetDirectoryName(Application.ExecutablePath);
-            string proxyDllTemplatePathString = Path.Combine(localProxyDllPathString, "ProxyDllTemplate.tpl");
+            string templateDirectoryPathString = Path.GetDirectoryName(Application.ExecutablePath);
+            string proxyDllTemplatePathString = Path.Combine(templateDirectoryPathString, "ProxyDllTemplate.tpl");
             bool needCompile = false;
             if (!File.Exists(subassemblyProxyDllPathString))
             {
@@ -107,8 +107,8 @@ namespace Subassembly
         private static void CompileCodes(string sourceCodes,
                     string[] assembliesReferenced, string outputDLLPath)
         {
-            // The third argument, true, keeps the compiled assembly on disk at outputDLLPath
-            // rather than only in memory.
+            // The third argument, true, asks for debug information with the assembly written to
+            // outputDLLPath.
             CompilerParameters compilerParameters = new CompilerParameters(assembliesReferenced, outputDLLPath, true);
             compilerParameters.GenerateExecutable = false;
             using (CSharpCodeProvider cscProvider = new CSharpCodeProvider())

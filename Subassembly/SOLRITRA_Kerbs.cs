@@ -47,8 +47,8 @@ namespace Subassembly
             string proxyDLLFileName = System.IO.Path.Combine(dllPath, "8ef9bad3f120432693518c8cf7b295b5_Proxy.dll");
             // The template is looked up beside the host executable, while the proxy dll is written
             // beside this assembly; the two folders can differ.
-            string templateProxyDLLCSFileName = System.IO.Path.GetDirectoryName(System.Windows.Forms.Application.ExecutablePath);
-            string csTemplateFileName = System.IO.Path.Combine(templateProxyDLLCSFileName, "ProxyDllTemplate.tpl");
+            string templateFolderName = System.IO.Path.GetDirectoryName(System.Windows.Forms.Application.ExecutablePath);
+            string csTemplateFileName = System.IO.Path.Combine(templateFolderName, "ProxyDllTemplate.tpl");
 
             // Determines whether auto C# compilation is necessary.
             bool needAutoRecompile = false;
@@ -68,7 +68,7 @@ namespace Subassembly
                 System.DateTime proxyDllDateTime = System.IO.File.GetLastWriteTime(proxyDLLFileName);
                 System.DateTime csTemplateDateTime = System.IO.File.GetLastWriteTime(csTemplateFileName);
                 
-                // Perform recompilation when dlls are built earlier than cscrcl files.
+                // Perform recompilation when dlls are built earlier than the template.
                 if (proxyDllDateTime < csTemplateDateTime)
                     needAutoRecompile = true;
             }

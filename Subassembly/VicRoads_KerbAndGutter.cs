@@ -38,11 +38,11 @@ namespace Subassembly
                 // library is loaded.
                 if (File.Exists(templateFilePath))
                 {
-                    DateTime lastReferenceModified = File.GetLastWriteTime(dllFilePath);
+                    DateTime lastProxyModified = File.GetLastWriteTime(dllFilePath);
                     DateTime lastTemplateModified = File.GetLastWriteTime(templateFilePath);
                     // Rebuild only when the template was saved after the library; equal timestamps
                     // keep the existing library.
-                    if (lastReferenceModified < lastTemplateModified)
+                    if (lastProxyModified < lastTemplateModified)
                         shouldBuildProxy = true;
                 }
             }
@@ -94,7 +94,7 @@ namespace Subassembly
 
         private static void CompileCodes(string sourceCodes, string[] assembliesReferenced, string outputDLLPath)
         {
-            // The last argument keeps the compiled library in memory as well as on disk.
+            // The last argument asks for debug information with the library written to disk.
             CompilerParameters cp = new CompilerParameters(assembliesReferenced, outputDLLPath, true);
             cp.GenerateExecutable = false;
             using (CSharpCodeProvider provider = new CSharpCodeProvider())
