@@ -56,8 +56,8 @@ namespace Autodesk.Consulting.Civil3D.Drip
             }
             Markers.Add(polyLine);
             polyLine.Closed = false;
-            // This runs after color and line weight? No, before them, so the explicit color and
-            // line weight below override the database defaults.
+            // This runs before the color and line weight are set, so those below override the
+            // database defaults.
             polyLine.SetDatabaseDefaults();
             polyLine.Color = color;
             polyLine.LineWeight = lineWeight;
