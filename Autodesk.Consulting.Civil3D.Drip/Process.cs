@@ -16,6 +16,6 @@ namespace Autodesk.Consulting.Civil3D.Drip
         public static TextBox txtTextureDepth;
         public static TextBox txtLimit;
         public static TextBox txtIntensity;
-        public static ComboBox txtDesignSpeed;
+        public static ComboBox cmbDesignSpeed;
     }
 }

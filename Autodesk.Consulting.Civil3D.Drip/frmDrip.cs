@@ -29,7 +29,7 @@ namespace Autodesk.Consulting.Civil3D.Drip
         public static Autodesk.AutoCAD.DatabaseServices.Database acDBDoc;
         public static CivilDocument civDoc;
         public static Editor ed;
-        public static ObjectIdCollection surfaceoIds;
+        public static ObjectIdCollection surfaceIds;
         public static TinSurface tinSurface;
         public static List<Point3d> ptListFeatureline;
         public string XCoord { get; set; }
@@ -68,7 +68,7 @@ namespace Autodesk.Consulting.Civil3D.Drip
             Process.lblAquaplaningCalcs1 = lblAquaplaningCalcs1;
             Process.lblAquaplaningCalcs2 = lblAquaplaningCalcs2;
             Process.txtTextureDepth = txtTextureDepth;
-            Process.txtDesignSpeed = cmbDesignSpeed;
+            Process.cmbDesignSpeed = cmbDesignSpeed;
             Process.txtLimit = txtLimit;
             Process.txtIntensity = txtIntensity;
 
@@ -226,8 +226,7 @@ namespace Autodesk.Consulting.Civil3D.Drip
 
                     Point2d pt = new Point2d(X, Y);
 
-                    // Get polyline 1 (featureline)
-                    Polyline3d pl01 = new Polyline3d();
+                    // Get the featureline polyline
                     // Returning here disposes the transaction without committing it, and the
                     // document lock is released by the outer using.
                     if (ptListFeatureline == null)
@@ -235,14 +234,13 @@ namespace Autodesk.Consulting.Civil3D.Drip
                         lblWarnings.Text = "No Featureline selected.";
                         return;
                     }
-                    pl01 = PolylineUtils.Create3DPolylineFromPointList(ptListFeatureline);
+                    Polyline3d featurelinePolyline = PolylineUtils.Create3DPolylineFromPointList(ptListFeatureline);
 
-                    // Get polyline 2 (waterdrop)
-                    Polyline3d pl02 = new Polyline3d();
-                    pl02 = PolylineUtils.Create3DPolylineFromPointList(waterDrop.Point3dListDrip);
+                    // Get the waterdrop polyline
+                    Polyline3d waterdropPolyline = PolylineUtils.Create3DPolylineFromPointList(waterDrop.Point3dListDrip);
 
                     // Perform calcs
-                    waterDropCalc = new WaterdropCalc(pl02, pl01, Convert.ToInt32(txtIntersection.Text));
+                    waterDropCalc = new WaterdropCalc(waterdropPolyline, featurelinePolyline, Convert.ToInt32(txtIntersection.Text));
                     // An invalid calculation leaves the labels and the current aquaplane field as
                     // they were.
                     if (!waterDropCalc.IsValid) { return; }
@@ -278,11 +276,11 @@ namespace Autodesk.Consulting.Civil3D.Drip
 
         private void InitialiseComboBoxSurface(ComboBox comboBox)
         {
-            surfaceoIds = civDoc.GetSurfaceIds();
+            surfaceIds = civDoc.GetSurfaceIds();
 
             using (Transaction tr = acDBDoc.TransactionManager.StartTransaction())
             {
-                foreach (ObjectId oid in surfaceoIds)
+                foreach (ObjectId oid in surfaceIds)
                 {
                     // Only TIN surfaces are listed. Other surface types in the drawing never
                     // appear in the combo.
@@ -314,11 +312,11 @@ namespace Autodesk.Consulting.Civil3D.Drip
         {
             using (Transaction tr = acDBDoc.TransactionManager.StartTransaction())
             {
-                foreach (ObjectId oid in surfaceoIds)
+                foreach (ObjectId oid in surfaceIds)
                 {
                     TinSurface srf = tr.GetObject(oid, OpenMode.ForRead) as TinSurface;
                     if (srf == null) { continue; }
-                    // Names compare case-insensitively and the first match in surfaceoIds wins.
+                    // Names compare case-insensitively and the first match in surfaceIds wins.
                     // When no name matches, tinSurface keeps its previous value.
                     if (srf.Name.ToUpper() == comboBox.SelectedItem.ToString().ToUpper())
                     {

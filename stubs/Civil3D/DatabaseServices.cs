@@ -152,10 +152,6 @@ namespace Autodesk.AutoCAD.DatabaseServices
 
     public class Polyline3d : Curve
     {
-        public Polyline3d()
-        {
-        }
-
         public Polyline3d(Poly3dType type, Point3dCollection vertices, bool closed)
         {
             Vertices.AddRange(vertices);
