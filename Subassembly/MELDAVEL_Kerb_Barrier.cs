@@ -30,10 +30,10 @@ namespace Subassembly { internal class MELDAVEL_Kerb_Barrier { private static ob
         sourceCodes = sourceCodes.Replace("%SubassemblyClassName_Proxy%", "MELDAVEL_Kerb_Barrier");
         sourceCodes = sourceCodes.Replace("%XamlFileName_Proxy%", "f59d6d09bd2c4feea2e2642ee5cfa619");
         sourceCodes = sourceCodes.Replace("%Version_Proxy%", "12.0.842.0");
-        string windowsHooksAssembly = "System.Windows.Forms.dll";
+        string windowsFormsAssembly = "System.Windows.Forms.dll";
         string assemblyReferenced1 = "Microsoft.CSharp.dll";
         string assemblyReferenced2 = "System.dll";
-        string[] assembliesReferenced = new string[3] { windowsHooksAssembly, assemblyReferenced1, assemblyReferenced2 };
+        string[] assembliesReferenced = new string[3] { windowsFormsAssembly, assemblyReferenced1, assemblyReferenced2 };
         // The old library is deleted first, so a failed compile leaves no stale copy behind and
         // the next load rebuilds it.
         if (File.Exists(dllFile)) File.Delete(dllFile);
